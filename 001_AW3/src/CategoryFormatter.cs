@@ -29,24 +29,24 @@ namespace AW3
             SupportedMediaTypes.Add(new MediaTypeHeaderValue("text/html"));
         }
 
-        protected override bool CanReadType(Type type)
+        public override bool CanReadType(Type type)
         {
             return false;
         }
 
-        protected override Task<object> OnReadFromStreamAsync(Type type, Stream stream, HttpContentHeaders contentHeaders, FormatterContext formatterContext)
+        public override Task<object> ReadFromStreamAsync(Type type, Stream stream, HttpContentHeaders contentHeaders, IFormatterLogger formatterLogger)
         {
             throw new NotSupportedException();
         }
 
-        protected override bool CanWriteType(Type type)
+        public override bool CanWriteType(Type type)
         {
             // Accepts every type. Values that are not a Category still reach OnWriteToStreamAsync
             // and produce an empty body.
             return true;
         }
 
-        protected override Task OnWriteToStreamAsync(Type type, object value, Stream stream, HttpContentHeaders contentHeaders, FormatterContext formatterContext, TransportContext transportContext)
+        public override Task WriteToStreamAsync(Type type, object value, Stream stream, HttpContentHeaders contentHeaders, TransportContext transportContext)
         {
             Category category = value as Category;
             // A null category or a missing picture gives an empty body and no X-CategoryName

@@ -1,7 +1,6 @@
 using DataLayerEF;
 using DataLayerEF.Entities;
 using System;
-using System.Data.Entity;
 using System.Diagnostics.Contracts;
 using System.IO;
 using System.Linq;

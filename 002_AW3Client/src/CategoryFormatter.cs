@@ -22,12 +22,12 @@ namespace AW3Client
                 new MediaTypeHeaderValue("text/csv"));
         }
 
-        protected override bool CanReadType(Type type)
+        public override bool CanReadType(Type type)
         {
             return true;
         }
 
-        protected override Task<object> OnReadFromStreamAsync(Type type, Stream stream, System.Net.Http.Headers.HttpContentHeaders contentHeaders, FormatterContext formatterContext)
+        public override Task<object> ReadFromStreamAsync(Type type, Stream stream, System.Net.Http.Headers.HttpContentHeaders contentHeaders, IFormatterLogger formatterLogger)
         {
             var task = new Task<object>(() => {
                 // Although CanReadType accepts any type, only Category can actually be parsed.
@@ -64,11 +64,11 @@ namespace AW3Client
             return task;
         }
 
-        protected override bool CanWriteType(Type type)
+        public override bool CanWriteType(Type type)
         {
             return true;
         }
-        protected override Task OnWriteToStreamAsync(Type type, object value, Stream stream, System.Net.Http.Headers.HttpContentHeaders contentHeaders, FormatterContext formatterContext, System.Net.TransportContext transportContext)
+        public override Task WriteToStreamAsync(Type type, object value, Stream stream, System.Net.Http.Headers.HttpContentHeaders contentHeaders, System.Net.TransportContext transportContext)
         {
             var task = new Task(() => {
                 Category category = value as Category;
