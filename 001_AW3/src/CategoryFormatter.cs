@@ -41,7 +41,7 @@ namespace AW3
 
         public override bool CanWriteType(Type type)
         {
-            // Accepts every type. Values that are not a Category still reach OnWriteToStreamAsync
+            // Accepts every type. Values that are not a Category still reach WriteToStreamAsync
             // and produce an empty body.
             return true;
         }
