@@ -30,6 +30,14 @@ namespace AW3.Tests
         }
 
         [Fact]
+        public void HtmlEncodesNameAndDescription()
+        {
+            HttpContentHeaders headers;
+            var category = new Category { CategoryID = 8, CategoryName = "Fish & Chips", Description = "Cod <fried>", Picture = new byte[] { 1 } };
+            Assert.Equal("<div class='itemCategory'>Id: 8 - Name: Fish &amp; Chips - Description: Cod &lt;fried&gt;</div>", Write(category, "text/html", out headers));
+        }
+
+        [Fact]
         public void NoCategoryOrNoPictureWritesNothing()
         {
             HttpContentHeaders headers;

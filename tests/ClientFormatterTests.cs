@@ -17,14 +17,14 @@ namespace AW3Client.Tests
         public void CategoryIsWrittenAsOneQuotedLineAndReadBack()
         {
             var stream = new MemoryStream();
-            var category = new Category { CategoryID = 2, CategoryName = "Condiments", Description = "Sauces, spreads" };
+            var category = new Category { CategoryID = 2, CategoryName = "Condiments", Description = "Sauces, \"spreads\"" };
             new CategoryFormatter().WriteToStreamAsync(typeof(Category), category, stream, null, null).Wait();
             string line = Encoding.UTF8.GetString(stream.ToArray());
-            Assert.Equal("\"2\",\"Condiments\",\"Sauces, spreads\"", line);
+            Assert.Equal("\"2\",\"Condiments\",\"Sauces, \"\"spreads\"\"\"", line);
             Category read = Read(line);
             Assert.Equal(2, read.CategoryID);
             Assert.Equal("Condiments", read.CategoryName);
-            Assert.Equal("Sauces, spreads", read.Description);
+            Assert.Equal("Sauces, \"spreads\"", read.Description);
         }
 
         [Fact]

@@ -104,6 +104,7 @@ namespace AW3.Tests
         {
             string json = Get("Categories", "application/json");
             string xml = Get("Categories", "application/xml");
+            Assert.Contains("\"CategoryName\":\"Beverages\"", Get("Categories", "text/csv"));
             foreach (string name in new[] { "Beverages", "Condiments", "Confections" })
             {
                 Assert.Contains("\"CategoryName\":\"" + name + "\"", json);

@@ -41,9 +41,9 @@ namespace AW3
 
         public override bool CanWriteType(Type type)
         {
-            // Accepts every type. Values that are not a Category still reach WriteToStreamAsync
-            // and produce an empty body.
-            return true;
+            // Only Category: other types, such as the list of categories, go to the formatters
+            // that can write them.
+            return type == typeof(Category);
         }
 
         public override Task WriteToStreamAsync(Type type, object value, Stream stream, HttpContentHeaders contentHeaders, TransportContext transportContext)
@@ -116,7 +116,7 @@ namespace AW3
                         txtLine.WriteToStream(stream);
                         break;
                     case "text/html":
-                        string htmlLine = string.Format("<div class='itemCategory'>Id: {0} - Name: {1} - Description: {2}</div>", category.CategoryID.ToString(), category.CategoryName, category.Description);
+                        string htmlLine = string.Format("<div class='itemCategory'>Id: {0} - Name: {1} - Description: {2}</div>", category.CategoryID.ToString(), HttpUtility.HtmlEncode(category.CategoryName), HttpUtility.HtmlEncode(category.Description));
                         htmlLine.WriteToStream(stream);
                         break;
                 }

@@ -22,9 +22,9 @@ namespace AW3
             GlobalConfiguration.Configuration.Formatters.Add( new CategoryFormatter() );
 
             routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
-            // Registered before the MVC route, so two-segment paths match here first. For example,
-            // categories/Beverages goes to GetItem with name "Beverages".
-            routes.MapHttpRoute("DefaultApi", "{controller}/{name}", new { name = RouteParameter.Optional });
+            // Registered before the MVC route and kept to the API controllers, so the other paths
+            // reach MVC. For example, categories/Beverages goes to GetItem with name "Beverages".
+            routes.MapHttpRoute("DefaultApi", "{controller}/{name}", new { name = RouteParameter.Optional }, new { controller = "Categories|Values" });
             
             routes.MapRoute(
                 "Default", // Route name

@@ -34,17 +34,17 @@ namespace AW3Client
                 if (type != typeof(Category)) throw new ArgumentException();
                 string text = stream.GetString();
                 List<String> fields = new List<string>();
-                // Each match is a double-quoted field, a single-quoted field, or a run of text up
-                // to the next comma or line break.
+                // Each match is a double-quoted field (in which "" stands for one quote), a
+                // single-quoted field, or a run of text up to the next comma or line break.
                 Regex regex = new Regex(
-                    @"""[^""\r\n]*""|'[^'\r\n]*'|[^,\r\n]*");
+                    @"""((?:[^""\r\n]|"""")*)""|'[^'\r\n]*'|[^,\r\n]*");
                 var match = regex.Match(text);
                 while (match.Success)
                 {
                     // Empty matches appear between fields and are skipped, so an empty field is
                     // dropped and the count check fails.
                     if (!String.IsNullOrEmpty(match.Value))
-                        fields.Add(match.Value.Trim(new char[] { '"' }));
+                        fields.Add(match.Groups[1].Success ? match.Groups[1].Value.Replace("\"\"", "\"") : match.Value.Trim(new char[] { '"' }));
                     match = match.NextMatch();
                 }
                 // For example, "1","Beverages","Soft drinks" yields three fields; any other count
@@ -95,7 +95,7 @@ namespace AW3Client
             for (int i = 0; i < fields.Length; i++)
             {
                 // double quotes in text will be turned into two quotes.
-                fields[i] = fields[i].Replace("\"", "\"\"");
+                fields[i] = (fields[i] ?? string.Empty).Replace("\"", "\"\"");
                 fields[i] = "\"" + fields[i] + "\"";
             }
         }

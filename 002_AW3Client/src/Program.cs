@@ -32,7 +32,7 @@ namespace AW3Client
         // The method is GET.
         Category Get(Uri address, string mimeType)
         {
-            HttpClient client = new HttpClient();
+            using (HttpClient client = new HttpClient())
             using (var request = new HttpRequestMessage(
                 HttpMethod.Get, address))
             {
@@ -45,14 +45,16 @@ namespace AW3Client
                     // Wait and Result block this thread until the reply and the parsed Category
                     // are ready.
                     task.Wait();
-                    var response = task.Result;
-                    // Only CategoryFormatter is passed in, so a reply in any other media type
-                    // cannot be read into a Category.
-                    var result = response.Content
-                        .ReadAsAsync<Category>(
-                        new MediaTypeFormatter[] {
-                        new CategoryFormatter() }).Result;
-                    return result;
+                    using (var response = task.Result)
+                    {
+                        // Only CategoryFormatter is passed in, so a reply in any other media type
+                        // cannot be read into a Category.
+                        var result = response.Content
+                            .ReadAsAsync<Category>(
+                            new MediaTypeFormatter[] {
+                            new CategoryFormatter() }).Result;
+                        return result;
+                    }
                 }
             }
         }
