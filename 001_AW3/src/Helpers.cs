@@ -62,8 +62,6 @@ namespace AW3
                 return;
             }
 
-            long stp = stream.Position;
-            
             // Other streams must be seekable and are read from the start in a single Read. If that
             // Read returns fewer bytes than Length, an exception is thrown.
             stream.Seek(0, SeekOrigin.Begin);

@@ -22,7 +22,6 @@ namespace AW3Client
         /// </summary>
         public static string GetString(this Stream stream)
         {
-            int count = (int)stream.Length;
             byte[] bytes = new byte[stream.Length];
             stream.Read(bytes, 0, bytes.Length);
             string text = Encoding.UTF8.GetString(bytes);
