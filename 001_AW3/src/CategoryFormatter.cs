@@ -99,10 +99,9 @@ namespace AW3
                         };
 
                         // Converte la foto dai bytes in uno Stream
-                        byte[] sb = category.Picture;
                         // The bool result is ignored. An empty picture array makes BlobToStream
                         // return false and write nothing.
-                        Helpers.BlobToStream<bool>(sb, writeStreamFunc);
+                        Helpers.BlobToStream<bool>(category.Picture, writeStreamFunc);
                         break;
                     case "text/csv":
                         string[] fields = { category.CategoryID.ToString(), category.CategoryName, category.Description };

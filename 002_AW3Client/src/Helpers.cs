@@ -24,8 +24,7 @@ namespace AW3Client
         {
             byte[] bytes = new byte[stream.Length];
             stream.Read(bytes, 0, bytes.Length);
-            string text = Encoding.UTF8.GetString(bytes);
-            return text;
+            return Encoding.UTF8.GetString(bytes);
         }
     }
 }

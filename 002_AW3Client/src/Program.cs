@@ -49,11 +49,10 @@ namespace AW3Client
                     {
                         // Only CategoryFormatter is passed in, so a reply in any other media type
                         // cannot be read into a Category.
-                        var result = response.Content
+                        return response.Content
                             .ReadAsAsync<Category>(
                             new MediaTypeFormatter[] {
                             new CategoryFormatter() }).Result;
-                        return result;
                     }
                 }
             }

@@ -75,9 +75,7 @@ namespace AW3.Controllers
         {
             // Exact match on CategoryName. Returns null when nothing matches, and the formatter
             // then writes an empty body.
-            Category c = (from item in ctx.Categories where item.CategoryName == name select item).FirstOrDefault();
-            return c;
-          
+            return (from item in ctx.Categories where item.CategoryName == name select item).FirstOrDefault();
         }
 
         /// <summary>
